@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using System.Net.Sockets;
+using System.Net;
+using System.Threading;
+
+namespace IPLogg01
+{
+  class PortConnection
+  {
+    TcpListener client;
+    public int port;
+    //------------------------------------------
+    public PortConnection()
+    {
+
+
+    }
+    //------------------------------------------
+    public PortConnection(int p)
+    {
+
+
+      Console.Write("PortConnection port["+p.ToString()+"]");
+      PortConnection x = new PortConnection();
+      x.port = p;
+      Thread tP = new Thread(x.hanteraPort);
+      tP.Start();
+      Thread.Sleep(100);
+
+    }
+    //------------------------------------------
+    public void hanteraPort()
+    {
+
+      client = new TcpListener(IPAddress.Any, port);
+      client.Start();
+      Console.WriteLine("Waiting for connection... ");
+
+      while (kö.KörTrådar)
+      {
+        while (!client.Pending())
+        {
+          Thread.Sleep(50);
+        }
+        //Starta OneConnection
+        Console.Write("Found.. ");
+        {
+          OneConnection o = new OneConnection();
+          o.treadListener = client;
+          o.client = o.treadListener.AcceptTcpClient();
+          Thread tC = new Thread(o.hantera);
+          tC.Start();
+        }
+
+      }
+      Console.WriteLine("Stänger LysnnarTråd");
+
+    }
+  }
+}
