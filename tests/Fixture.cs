@@ -59,7 +59,6 @@ namespace IPLogg01.Tests
                 byte[] ram = huvud.Concat(Läs(s, längd - 3 + 1)).ToArray();
                 s.WriteByte(6);
                 Forwardat.Enqueue(ram);
-                Thread.Sleep(50);
             }
         }
 
@@ -118,6 +117,16 @@ namespace IPLogg01.Tests
             s.WriteByte(4);
             s.ReadTimeout = 15000;
             try { return s.ReadByte(); } catch (IOException) { return -1; }
+        }
+
+        /// <summary>A getClient's opening on 8090: 0xC0, the 16-byte greeting (zeros), then the key.</summary>
+        public static NetworkStream HämtaMed(TcpClient c, string nyckel)
+        {
+            var s = c.GetStream();
+            s.WriteByte(0xC0);
+            Assert.Equal(new byte[16], Läs(s, 16));
+            s.Write(Encoding.ASCII.GetBytes(nyckel), 0, 16);
+            return s;
         }
 
         /// <summary>Drains the view's live queue into rows until one fulfils 'tills' or 15 s pass.</summary>

@@ -134,10 +134,7 @@ namespace IPLogg01.Tests
             Assert.Equal(0x82, rad.p2ref.inP[0]);
 
             using var c = new TcpClient("127.0.0.1", 8090);
-            var s = c.GetStream();
-            s.WriteByte(0xC0);
-            Assert.Equal(new byte[16], Läs(s, 16));
-            s.Write(Encoding.ASCII.GetBytes("fel-nyckel-12345"), 0, 16);
+            var s = HämtaMed(c, "fel-nyckel-12345");
             s.ReadTimeout = 5000;
             Assert.Equal(0, s.Read(new byte[1], 0, 1));
         }

@@ -27,10 +27,7 @@ namespace IPLogg01.Tests
 
             // A getClient's exchange with key B, whose getServer.txt filter line is ABC123.
             using var c = new TcpClient("127.0.0.1", 8090);
-            var s = c.GetStream();
-            s.WriteByte(0xC0);
-            Läs(s, 16);
-            s.Write(Encoding.ASCII.GetBytes(NyckelB), 0, 16);
+            var s = HämtaMed(c, NyckelB);
             var hämtat = new List<byte[]>();
             for (byte[] typ = Läs(s, 1); typ[0] == 0x82; typ = Läs(s, 1))
             {
