@@ -59,14 +59,14 @@ namespace IPLogg01
         public static AMgränssnitt skapaNyAM(int intyp)
         {
             AMgränssnitt tmp = new AMgränssnitt(intyp);
-            AMmängd.Add(tmp);
+            lock (AMmängd) AMmängd.Add(tmp);
             return tmp;
         }
 
         public static AMgränssnitt skapaNyAM(int intyp, int inca)
         {
             AMgränssnitt tmp = new AMgränssnitt(intyp, inca);
-            AMmängd.Add(tmp);
+            lock (AMmängd) AMmängd.Add(tmp);
             return tmp;
         }
 
@@ -137,7 +137,7 @@ namespace IPLogg01
         /// </summary>
         public void stängAM()
         {
-            AMmängd.Remove(this);
+            lock (AMmängd) AMmängd.Remove(this);
         }
 
         public void FillStack()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -71,12 +72,14 @@ namespace IPLogg01
       {
         pf.läs(px2, pekAllaLast);
         px2.pekAllaNästa = sp;
+        if (pekAllaLast != 0) pf.ändra(px2, pekAllaLast);
         pekAllaLast = sp;
       }
       if (summeraPekLarm)
       {
         pf.läs(px2, pekLarmLast);
         px2.pekLarmNästa = sp;
+        if (pekLarmLast != 0) pf.ändra(px2, pekLarmLast);
         pekLarmLast = sp;
       }
       return sp;
@@ -88,7 +91,9 @@ namespace IPLogg01
       while (kö.KörTrådar)
       {
         #region
-        foreach (AMgränssnitt am in AMgränssnitt.AMmängd)
+        List<AMgränssnitt> vyer;
+        lock (AMgränssnitt.AMmängd) vyer = new List<AMgränssnitt>(AMgränssnitt.AMmängd);
+        foreach (AMgränssnitt am in vyer)
         {
           if (am.nyFörfrågning)
           {
@@ -191,7 +196,8 @@ namespace IPLogg01
           pc = pf.läs(pc, sp);
 
           //Skriv till AMs
-          foreach (AMgränssnitt am in AMgränssnitt.AMmängd)
+          lock (AMgränssnitt.AMmängd) vyer = new List<AMgränssnitt>(AMgränssnitt.AMmängd);
+          foreach (AMgränssnitt am in vyer)
           {
             bool lägg = false;
             Paket2 pp2 = pc.convert();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Net;
 using System.Threading;
@@ -38,207 +39,214 @@ namespace IPLogg01
 
         timeOut = 0;
 
-        while ((client.Connected || !clientStream.DataAvailable || kör) && !kvitterad)
+        try
         {
-          //GET-SERVER Special
-          if (buffer[0] == 192)
+          while ((client.Connected || !clientStream.DataAvailable || kör) && !kvitterad)
           {
-            byte[] getSAES = new Byte[16];
-            byte[] getSID = new Byte[16];
-
-            clientStream.Write(getSAES, 0, 16);
-            clientStream.Flush();
-
-            f = 16;
-            pl = 0;
-            timeOut = 0;
-            int fakta = 0;
-            while (f > 0)
+            //GET-SERVER Special
+            if (buffer[0] == 192)
             {
-              if (clientStream.DataAvailable)
+              byte[] getSAES = new Byte[16];
+              byte[] getSID = new Byte[16];
+
+              clientStream.Write(getSAES, 0, 16);
+              clientStream.Flush();
+
+              f = 16;
+              pl = 0;
+              timeOut = 0;
+              int fakta = 0;
+              while (f > 0)
               {
-                fakta = clientStream.Read(getSID, pl, f);
+                if (clientStream.DataAvailable)
+                {
+                  fakta = clientStream.Read(getSID, pl, f);
+                }
+                else
+                {
+                  fakta = 0;
+                }
+                if (fakta > 0) timeOut = 0;
+                pl = pl + fakta;
+                f = f - fakta;
+                if (fakta == 0)
+                {
+                  Thread.Sleep(10);
+                }
+                timeOut = timeOut + 10;
+                if (timeOut > 2000)
+                {
+                  Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! GetServer Timeout["+connections.ToString()+"]");
+                  clientStream.Close();
+                  client.Close();
+                  connections--;
+                  return;
+                }
               }
-              else
+              getServer gs = getServer.findGetServer(getSAES, getSID);
+              if (gs == null)
               {
-                fakta = 0;
-              }
-              if (fakta > 0) timeOut = 0;
-              pl = pl + fakta;
-              f = f - fakta;
-              if (fakta == 0)
-              {
-                Thread.Sleep(10);
-              }
-              timeOut = timeOut + 10;
-              if (timeOut > 2000)
-              {
-                Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! GetServer Timeout["+connections.ToString()+"]");
                 clientStream.Close();
                 client.Close();
                 connections--;
+                Console.WriteLine("End OneConnection [" + connections.ToString() + "]         =========getServer ogiltigt id" + timeOut.ToString());
                 return;
               }
-            }
-            getServer gs = getServer.findGetServer(getSAES, getSID);
-            if (gs == null)
-            {
+
+              while (gs.skickaEnHändelse(clientStream) > 0) ;
+              byte[] skickaJu = new byte[1];
+              skickaJu[0] = 4;
+              clientStream.Write(skickaJu, 0, 1);
+              Console.WriteLine("getServer:skickar kvittering0x04");
+              while (!clientStream.DataAvailable)
+              {
+                Thread.Sleep(10);
+                timeOut = timeOut + 10;
+                if (timeOut > 3000)
+                {
+                  Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! Getserver:fick inget 0x06 från getClient ");
+                  goto last;
+                }
+              }
+              bytesRead = clientStream.Read(buffer, 0, 1);
+              if (buffer[0] == 6)
+                Console.WriteLine("getServer:getClient har kvitterat");
+
+
+
               clientStream.Close();
               client.Close();
               connections--;
-              Console.WriteLine("End OneConnection [" + connections.ToString() + "]         =========getServer ogiltigt id" + timeOut.ToString());
+              Console.WriteLine("End OneConnection [" + connections.ToString() + "]=========getServer" + timeOut.ToString());
+              Console.WriteLine();
               return;
             }
 
-            while (gs.skickaEnHändelse(clientStream) > 0) ;
-            byte[] skickaJu = new byte[1];
-            skickaJu[0] = 4;
-            clientStream.Write(skickaJu, 0, 1);
-            Console.WriteLine("getServer:skickar kvittering0x04");
+            //Paketet har börjat komma stegvis
+            if ((buffer[0] != 0x01) && (buffer[0] != 0x81) && (buffer[0] != 0x82)) goto efterPaket;
+
             while (!clientStream.DataAvailable)
             {
               Thread.Sleep(10);
               timeOut = timeOut + 10;
-              if (timeOut > 3000)
+              if (timeOut > 10000)
               {
-                Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! Getserver:fick inget 0x06 från getClient ");
+                Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! stopp1");
                 goto last;
               }
             }
-            bytesRead = clientStream.Read(buffer, 0, 1);
-            if (buffer[0] == 6)
-              Console.WriteLine("getServer:getClient har kvitterat");
-
-
-
-            clientStream.Close();
-            client.Close();
-            connections--;
-            Console.WriteLine("End OneConnection [" + connections.ToString() + "]=========getServer" + timeOut.ToString());
-            Console.WriteLine();
-            return;
-          }
-
-          //Paketet har börjat komma stegvis
-          if ((buffer[0] != 0x01) && (buffer[0] != 0x81) && (buffer[0] != 0x82)) goto efterPaket;
-
-          while (!clientStream.DataAvailable)
-          {
-            Thread.Sleep(10);
-            timeOut = timeOut + 10;
-            if (timeOut > 10000)
+            bytesRead = clientStream.Read(buffer, 1, 1 );
+            timeOut = 0;
+            while (!clientStream.DataAvailable)
             {
-              Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! stopp1");
+              Thread.Sleep(10);
+              timeOut = timeOut + 10;
+              if (timeOut > 10000)
+              {
+                Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! stopp2");
+                goto last;
+              }
+            }
+            bytesRead = clientStream.Read(buffer, 2, 1);
+            timeOut = 0;
+            int längd = buffer[1] * 256 + buffer[2];
+            Console.WriteLine(" Längd:" + längd.ToString());
+            if (längd > 1000)
+            {
+              Console.WriteLine("!!! Paket slängt längd="+längd.ToString());
+              timeOut++;
               goto last;
             }
-          }
-          bytesRead = clientStream.Read(buffer, 1, 1 );
-          timeOut = 0;
-          while (!clientStream.DataAvailable)
-          {
-            Thread.Sleep(10);
-            timeOut = timeOut + 10;
-            if (timeOut > 10000)
+            f = längd - 3;
+            pl = 3;
+            while (f > 0)
             {
-              Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! stopp2");
-              goto last;
+              if (clientStream.DataAvailable)
+              {
+                bytesRead = clientStream.Read(buffer, pl, f);
+              }
+              else
+              {
+                bytesRead = 0;
+              }
+              if (bytesRead > 0) timeOut = 0;
+              pl = pl + bytesRead;
+              f = f - bytesRead;
+              if (bytesRead == 0)
+              {
+
+                Thread.Sleep(10);
+
+              }
+              timeOut = timeOut + 10;
+              if (timeOut > 10000)
+              {
+                Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! Timeout");
+                goto last;
+              }
             }
-          }
-          bytesRead = clientStream.Read(buffer, 2, 1);
-          timeOut = 0;
-          int längd = buffer[1] * 256 + buffer[2];
-          Console.WriteLine(" Längd:" + längd.ToString());
-          if (längd > 1000)
-          {
-            Console.WriteLine("!!! Paket slängt längd="+längd.ToString());
-            timeOut++;
-            goto last;
-          }
-          f = längd - 3;
-          pl = 3;
-          while (f > 0)
-          {
+
+            //Paketet är mottaget
+            Console.WriteLine("********************************************************");
+            Paket2 pk = new Paket2(buffer, längd);
+            Console.WriteLine(pk.Decode());
+            tillKö.frånOneConnection.Skriv(pk);
+            Console.WriteLine(pk.DecodeHex());
+            Console.WriteLine("********************************************************");
+
+            buffer[0] = 0;
+
+          efterPaket:
+            if (bytesRead == 0)
+            {
+              Thread.Sleep(5);
+            }
+            timeOut = timeOut + 5;
+
             if (clientStream.DataAvailable)
             {
-              bytesRead = clientStream.Read(buffer, pl, f);
+              bytesRead = clientStream.Read(buffer, 0, 1);
             }
             else
             {
               bytesRead = 0;
             }
-            if (bytesRead > 0) timeOut = 0;
-            pl = pl + bytesRead;
-            f = f - bytesRead;
-            if (bytesRead == 0)
-            {
+          if (buffer[0] == 4)
+          {
 
-              Thread.Sleep(10);
-
-            }
-            timeOut = timeOut + 10;
-            if (timeOut > 10000)
-            {
-              Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! Timeout");
-              goto last;
-            }
+            svar[0] = 6;
+            clientStream.Write(svar, 0, 1);
+            clientStream.Flush();
+            Thread.Sleep(100);
+            kvitterad = true;
+            Console.WriteLine(" Kvitterad");
           }
 
-          //Paketet är mottaget
-          Console.WriteLine("********************************************************");
-          Paket2 pk = new Paket2(buffer, längd);
-          Console.WriteLine(pk.Decode());
-          tillKö.frånOneConnection.Skriv(pk);
-          Console.WriteLine(pk.DecodeHex());
-          Console.WriteLine("********************************************************");
 
-          buffer[0] = 0;
-
-        efterPaket:
-          if (bytesRead == 0)
+          if (timeOut > 10000)
           {
-            Thread.Sleep(5);
+            Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! TimeOut");
+            goto last;
           }
-          timeOut = timeOut + 5;
 
-          if (clientStream.DataAvailable)
+          if (client.Connected)
           {
-            bytesRead = clientStream.Read(buffer, 0, 1);
+            Console.Write("@");
           }
           else
           {
-            bytesRead = 0;
+            Console.Write("$");
           }
-        if (buffer[0] == 4)
+
+
+          }
+
+          Console.Write("ok");
+        }
+        catch (IOException)
         {
-
-          svar[0] = 6;
-          clientStream.Write(svar, 0, 1);
-          clientStream.Flush();
-          Thread.Sleep(100);
-          kvitterad = true;
-          Console.WriteLine(" Kvitterad");
+          Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! Avbruten["+connections.ToString()+"]");
         }
-
-
-        if (timeOut > 10000)
-        {
-          Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! TimeOut");
-          goto last;
-        }
-
-        if (client.Connected)
-        {
-          Console.Write("@");
-        }
-        else
-        {
-          Console.Write("$");
-        }
-
-
-        }
-
-        Console.Write("ok");
 
         last:
         clientStream.Flush();

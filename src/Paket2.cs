@@ -198,8 +198,7 @@ public class Paket2
             }
 
             /// <summary>
-            /// This is identical to deLUC. Both print "UC=", even though this one is used for the
-            /// MP events.
+            /// This uses the same bit layout as deLUC, but labels the low nibble MP.
             /// </summary>
             public string deLMP(int i)
             {
@@ -232,7 +231,7 @@ public class Paket2
                 {
                     m += 1;
                 }
-                s = s + "UC=" + m.ToString() + ":";
+                s = s + "MP=" + m.ToString() + ":";
                 return (s);
             }
             
@@ -589,9 +588,7 @@ public class Paket2
                     s += "Automatiskt bortkopplad sektion UC :"; //0x03:
                     s += deSektion(j + 8);
                     s += deLarm(j + 8);
-                    // deByte is called here, but its result is not appended, so for this code only
-                    // the label "ingång :" is written.
-                    s += "ingång :"; deByte(j + 9);
+                    s += "ingång :" + deByte(j + 9);
                     s += deText(j + 16, 16);
                     
                 }
@@ -608,8 +605,8 @@ public class Paket2
                 if(inP[j]==0x05)
                 {          
                     s += "Ny anv :"; //0x05:
-                     // Both numbers are read from the same byte, j + 7.
-                     s = s + "nytt nummer:" + inP[(j + 7)] + " skapad av:" + inP[j + 7];
+                     // The new number is at j + 12 and its creator at j + 7.
+                     s = s + "nytt nummer:" + inP[(j + 12)] + " skapad av:" + inP[j + 7];
                   
                 }
                 if(inP[j]==0x06)
@@ -717,9 +714,7 @@ public class Paket2
                 if(inP[j]==0x17)
                 {
                     s += "Tidsinställning :";// 0x17:
-                     // The result of deAnv is discarded here, so no user is printed for this
-                     // event.
-                     deAnv(j + 7);
+                     s += deAnv(j + 7);
                      // The date is printed from j + 13 down to j + 11, and the time from j + 10
                      // down to j + 8, without zero padding.
                      s = s + "ÅMD=" + deNum(j + 13) + "-" + deNum(j + 12) + "-" + deNum(j + 11);

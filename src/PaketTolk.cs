@@ -875,8 +875,7 @@ namespace IPLogg01
                 färgKod = 7;
                 str += "Automatiskt bortkopplad sektion UC :";
                 str += deSektionUC(i+8);
-                debugExtraText += "ingång :";
-                deByte(i + 9);
+                debugExtraText += "ingång :" + deByte(i + 9);
                 str = str + " " + deText(i + 16, 16);
             }
             if (inP[i] == 4)
@@ -1010,7 +1009,7 @@ namespace IPLogg01
             if (inP[i] == 23)
             {
                 str += "Tidsinställning :";
-                deAnv(i + 7);
+                str += deAnv(i + 7);
                 str = str + " från " + deDatumTid(i + 9) + " till nya tiden " + deDatumTid(i + 1);
             }
             if (inP[i] == 24)

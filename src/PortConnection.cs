@@ -39,10 +39,11 @@ namespace IPLogg01
 
       while (kö.KörTrådar)
       {
-        while (!client.Pending())
+        while (!client.Pending() && kö.KörTrådar)
         {
           Thread.Sleep(50);
         }
+        if (!kö.KörTrådar) break;
         //Starta OneConnection
         Console.Write("Found.. ");
         {
@@ -54,6 +55,7 @@ namespace IPLogg01
         }
 
       }
+      client.Stop();
       Console.WriteLine("Stänger LysnnarTråd");
 
     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -36,7 +37,14 @@ namespace IPLogg01
         lsvarBuffer[7] = (byte)(crc & 0xFF);
         lsvarBuffer[6] = (byte)((crc >> 8) & 0xFF);
 
-        ns.Write(lsvarBuffer,0, 8);
+        try
+        {
+          ns.Write(lsvarBuffer,0, 8);
+        }
+        catch (IOException)
+        {
+          Console.WriteLine("!!!! Avbruten kontakt med " + ip + ":" + port.ToString());
+        }
         for (int zän = 0; zän < 13; zän++)
         {
           Console.Write("c[" + zän.ToString() + "]" + lsvarBuffer[zän].ToString() + " ");
@@ -77,7 +85,14 @@ namespace IPLogg01
       b[l-1] = (byte)(crc & 0xFF);
       b[l-2] = (byte)((crc >> 8) & 0xFF);
 
-      ns.Write(b, 0, l);
+      try
+      {
+        ns.Write(b, 0, l);
+      }
+      catch (IOException)
+      {
+        Console.WriteLine("!!!! Avbruten kontakt med " + ip + ":" + port.ToString());
+      }
       for (int zän = 0; zän < 13; zän++)
       {
         Console.Write("c[" + zän.ToString() + "]" + b[zän].ToString() + " ");

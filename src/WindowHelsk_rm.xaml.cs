@@ -298,8 +298,9 @@ namespace IPLogg01
                 case WM_SYSCOMMAND:
                     int command = wParam.ToInt32();
                     // Maximize from the title bar goes full screen without a border, and is marked
-                    // handled so the default maximize does not also run.
-                    if (command == SC_MAXIMIZE)
+                    // handled so the default maximize does not also run. The low four bits are the
+                    // system's own and are masked off.
+                    if ((command & 0xFFF0) == SC_MAXIMIZE)
                     {
                         Maximize_Event();
                         handled = true;

@@ -95,9 +95,11 @@ namespace IPLogg01
 
         private void RadioButton_Checked_Ljus(object sender, RoutedEventArgs e)
         {
-            // Light theme replaces only this window's BGI resource, which the background reads as
-            // a DynamicResource.
+            // Light theme sets this window's BGI resource, which the background reads as a
+            // DynamicResource, and takes back the application-level keys that the dark theme set.
             this.Resources["BGI"] = new SolidColorBrush(Colors.LightGray);
+            Application.Current.Resources.Remove("BackgroundThemeDefault");
+            Application.Current.Resources.Remove("ForegroundThemeDefault");
         }
 
         private void RadioButton_Checked_Mörk(object sender, RoutedEventArgs e)

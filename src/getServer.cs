@@ -31,35 +31,38 @@ namespace IPLogg01
         kvitteringFilter[i] = (byte)(kf6[i]);
         
       }
-        ipHashSet.Add(this);
+        lock (ipHashSet) ipHashSet.Add(this);
 
     }
 
     //------------------------------------------------------------------------
     public static void AddPacket(Paket2 pk2)
     {
-      foreach (getServer x in ipHashSet)
+      lock (ipHashSet)
       {
-        bool matchar = true;
-        for (int i = 0; i <= 5; i++)
+        foreach (getServer x in ipHashSet)
         {
-          if ((x.kvitteringFilter[i] != 42) && (x.kvitteringFilter[i] != pk2.kvitteringskod[i]))
+          bool matchar = true;
+          for (int i = 0; i <= 5; i++)
           {
-            matchar = false;
+            if ((x.kvitteringFilter[i] != 42) && (x.kvitteringFilter[i] != pk2.kvitteringskod[i]))
+            {
+              matchar = false;
+            }
           }
-        }
-        if (matchar)
-        {
-          x.getServerKö.Skriv(pk2);
-          if (x.getServerKö.Antal > 10000)
+          if (matchar)
           {
-            x.getServerKö.Läs();
+            x.getServerKö.Skriv(pk2);
+            if (x.getServerKö.Antal > 10000)
+            {
+              x.getServerKö.Läs();
+            }
+            Console.WriteLine("paket lagrat i getServer ");
           }
-          Console.WriteLine("paket lagrat i getServer ");
-        }
-        if (!matchar)
-        {
-          Console.WriteLine("paket lagras inte i getServer ");
+          if (!matchar)
+          {
+            Console.WriteLine("paket lagras inte i getServer ");
+          }
         }
       }
     }
@@ -67,18 +70,37 @@ namespace IPLogg01
     public static void getServerAllRemove()
     {
 
-      foreach (getServer x in new List<getServer>(ipHashSet))
+      lock (ipHashSet)
       {
-        ipHashSet.Remove(x);
+        foreach (getServer x in new List<getServer>(ipHashSet))
+        {
+          ipHashSet.Remove(x);
+        }
       }
     }
     //------------------------------------------------------------------------
     public static getServer findGetServer(byte[] AEShej, byte[] id16)
     {
 
-      foreach (getServer x in ipHashSet)
+      lock (ipHashSet)
       {
-        if (x.getServerKö.Antal > 0)
+        foreach (getServer x in ipHashSet)
+        {
+          if (x.getServerKö.Antal > 0)
+          {
+            bool matchat = true;
+            for (int i = 0; i < 16; i++)
+            {
+              if (id16[i] != x.IDbytes[i]) matchat = false;
+            }
+            if (matchat)
+            {
+              return x;
+            }
+          }
+        }
+        //Non charging getserver
+        foreach (getServer x in ipHashSet)
         {
           bool matchat = true;
           for (int i = 0; i < 16; i++)
@@ -90,21 +112,8 @@ namespace IPLogg01
             return x;
           }
         }
+        return null;
       }
-      //Non charging getserver
-      foreach (getServer x in ipHashSet)
-      {
-        bool matchat = true;
-        for (int i = 0; i < 16; i++)
-        {
-          if (id16[i] != x.IDbytes[i]) matchat = false;
-        }
-        if (matchat)
-        {
-          return x;
-        }
-      }
-      return null;
     }
     //------------------------------------------------------------------------
     public int skickaEnHändelse(NetworkStream ns)

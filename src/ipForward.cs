@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using System.Collections.Generic;
@@ -22,7 +23,7 @@ namespace IPLogg01
 
     public ipForward(string tIP, int tPort)
     {
-      ipHashSet.Add(this);
+      lock (ipHashSet) ipHashSet.Add(this);
 
       tillIP = tIP;
       tillPort = tPort;
@@ -32,20 +33,23 @@ namespace IPLogg01
     }
     public void remove()
     {
-      ipHashSet.Remove(this);
+      lock (ipHashSet) ipHashSet.Remove(this);
     }
     //------------------------------------------------------------------------
     public static void AddPacket(Paket2 pk2)
     {
-      foreach (ipForward x in ipHashSet)
+      lock (ipHashSet)
       {
-        x.ipForwardKö.Skriv(pk2);
-        if (x.ipForwardKö.Antal > 10000)
+        foreach (ipForward x in ipHashSet)
         {
-          x.ipForwardKö.Läs();
-        }
-        Console.WriteLine("paket forwardat "+ x.tillIP +" "+ x.tillPort.ToString());
+          x.ipForwardKö.Skriv(pk2);
+          if (x.ipForwardKö.Antal > 10000)
+          {
+            x.ipForwardKö.Läs();
+          }
+          Console.WriteLine("paket forwardat "+ x.tillIP +" "+ x.tillPort.ToString());
 
+        }
       }
     }
     //------------------------------------------------------------------------
@@ -88,41 +92,51 @@ namespace IPLogg01
       }
       NetworkStream ns = tc.GetStream();
 
-      //skicka 0x81
-      b1[0] = 0x81;
-      ns.Write(b1, 0, 1);
-
-      //skicka rest
-      ns.Write(pk2.inP, 1, pk2.GetLängd()-1);
-      ns.Flush();
-
-      //skicka 0x04
-      b1[0] = 0x04;
-      ns.Write(b1, 0, 1);
-      ns.Flush();
-
-
-      //Vänta på ACK
-      int timeOut = 0;
-      while (!ns.DataAvailable)
+      try
       {
-        Thread.Sleep(10);
-        timeOut = timeOut + 10;
-        if (timeOut > 2000)
+        //skicka 0x81
+        b1[0] = 0x81;
+        ns.Write(b1, 0, 1);
+
+        //skicka rest
+        ns.Write(pk2.inP, 1, pk2.GetLängd()-1);
+        ns.Flush();
+
+        //skicka 0x04
+        b1[0] = 0x04;
+        ns.Write(b1, 0, 1);
+        ns.Flush();
+
+
+        //Vänta på ACK
+        int timeOut = 0;
+        while (!ns.DataAvailable)
         {
-          Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! forward svarar inte");
+          Thread.Sleep(10);
+          timeOut = timeOut + 10;
+          if (timeOut > 2000)
+          {
+            Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! forward svarar inte");
+            ns.Close();
+            tc.Close();
+            return -2;
+          }
+        }
+        ns.Read(b1, 0, 1);
+        if (b1[0] != 6)
+        {
+          Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! forward kvitterar fel");
           ns.Close();
           tc.Close();
-          return -2;
+          return -3;
         }
       }
-      ns.Read(b1, 0, 1);
-      if (b1[0] != 6)
+      catch (IOException)
       {
-        Console.WriteLine("!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!! forward kvitterar fel");
+        Console.WriteLine("!!!! forward avbruten med " + tillIP + ":" + tillPort.ToString());
         ns.Close();
         tc.Close();
-        return -3;
+        return -4;
       }
 
       Thread.Sleep(10);

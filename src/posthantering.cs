@@ -51,11 +51,12 @@ namespace IPLogg01
             pekLarmFöre = 0;
             pekLarmNästa = 0;
             postTyp = 0;                    // method may be call for other purposes. normally normal event
-            // Input longer than 128 bytes is cut to 128; postDataLängd stays 0 here, so convert on
-            // this object yields a zero length.
+            // Input longer than 128 bytes is cut to 128, and postDataLängd holds the packet's length
+            // within those 128 bytes.
             int i = p.inP.Length;
             if (i > 128) i = 128;
             Array.Copy(p.inP, postData, i);
+            postDataLängd = (byte)Math.Min(p.GetLängd(), i);
             pekAllaNästa = 0;
             pekAllaFöre = 0;
             pekCANästa = 0;
@@ -136,9 +137,8 @@ namespace IPLogg01
 
         public void ändra(postClass post, uint pek)
         {
-            // This position is pek * 153, which with 1-based numbers from läs and skrivNy is the
-            // start of record pek + 1.
-            fs.Position = pek * PAKETLÄNGD;
+            // Record numbers are 1-based as in läs and skrivNy, so record pek starts at (pek - 1) * 153.
+            fs.Position = (pek - 1) * PAKETLÄNGD;
             skriv(post);
         }
 
@@ -165,9 +165,8 @@ namespace IPLogg01
 
         public bool postFinns(uint postnr)
         {
-            // Numbers equal to the record count give false, so with 1-based numbering the last
-            // record is reported as absent.
-            if (postnr >= (uint)(fs.Length / PAKETLÄNGD))
+            // With 1-based numbering the last record's number equals the record count.
+            if (postnr > (uint)(fs.Length / PAKETLÄNGD))
                 return false;
             else
                 return true; 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using IPLogg01;
 using Xunit;
@@ -38,6 +39,15 @@ namespace IPLogg01.Tests
             Assert.Equal("Larm UC : 11013 \"Kontor  \" Omr:10 ", rad.händelsetext);
             Assert.Equal(1, rad.färg);
             Assert.Contains(rader, h => CA(h, 13));
+
+            // A CA that resets the connection right after its 0x04 gets no 0x06, but the packet stays.
+            using (var c = new TcpClient("127.0.0.1", 8090))
+            {
+                c.GetStream().Write(Paket(1, 15, 4).Append((byte)4).ToArray());
+                c.LingerState = new LingerOption(true, 0);
+            }
+            Live(AMgränssnitt.mainAM, h => CA(h, 15)).Single(h => CA(h, 15));
+            Assert.Equal(6, Skicka(8090, Paket(1, 16, 4)));
         }
 
         [Fact]
@@ -75,6 +85,18 @@ namespace IPLogg01.Tests
             Assert.Equal(new uint[] { 1, 2 }, new[] { första.postNummer, andra.postNummer });
             Assert.Equal(new[] { "4", "1" }, new[] { första, andra }.Select(p => new PaketTolk(p).Händelse));
             Assert.Equal(21, new PaketTolk(första).centralCAnr);
+
+            // postFil numbers its records from 1: ändra and postFinns take the number skrivNy gives.
+            var pf = new postFil();
+            pf.öppna(Path.Combine(Hem, "prov.data"));
+            postClass post = new postClass();
+            uint ett = pf.skrivNy(post), två = pf.skrivNy(new postClass());
+            Assert.True(pf.postFinns(två));
+            Assert.False(pf.postFinns(två + 1));
+            post.pekAllaNästa = två;
+            pf.ändra(post, ett);
+            Assert.Equal(new uint[] { två, 0 }, new[] { ett, två }.Select(n => pf.läs(new postClass(), n).pekAllaNästa));
+            pf.stäng();
         }
 
         [Fact]
@@ -94,6 +116,11 @@ namespace IPLogg01.Tests
             Vänta(() => !caVy.nyFörfrågning);
             var historik = Enumerable.Range(0, caVy.AntalStack()).Select(_ => FönsterResurser.OmvandlaPaket2tillLarm(caVy.HämtaStack()));
             Assert.Equal(new[] { "2", "4" }, historik.Select(h => h.händelsetyp));
+
+            // Windows opened one after the other, while the history of the one before is read.
+            var vyer = Enumerable.Range(0, 20).Select(_ => { Thread.Sleep(5); return AMgränssnitt.skapaNyAM(1); }).ToList();
+            Vänta(() => vyer.All(v => v.stackFärdig));
+            vyer.ForEach(v => v.stängAM());
         }
 
         [Fact]
@@ -120,6 +147,18 @@ namespace IPLogg01.Tests
             // The second comes at once only if the 0x06 for the first was taken (else a retry in 60 s).
             Vänta(() => Forwardat.Any(r => Ram(r, b)));
             Assert.Single(Forwardat, r => Ram(r, a));
+
+            // Forwarders created while the queue thread hands a packet to each of them.
+            var stängd = new TcpListener(IPAddress.Loopback, 0);
+            stängd.Start();
+            stängd.Stop();
+            var nya = Task.Run(() =>
+            {
+                for (int n = 0; n < 100; n++, Thread.Sleep(1)) new ipForward("127.0.0.1", ((IPEndPoint)stängd.LocalEndpoint).Port);
+            });
+            byte[] c = Paket(1, 51, 4);
+            while (!nya.IsCompleted) ipForward.AddPacket(new Paket2(c, c.Length));
+            nya.Wait();
         }
 
         [Fact]
@@ -137,6 +176,22 @@ namespace IPLogg01.Tests
             var s = HämtaMed(c, "fel-nyckel-12345");
             s.ReadTimeout = 5000;
             Assert.Equal(0, s.Read(new byte[1], 0, 1));
+
+            // A getServer that resets the connection after its 0x04: the getClient comes back 10 s later.
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            new getClient("127.0.0.1", ((IPEndPoint)server.LocalEndpoint).Port, Encoding.ASCII.GetBytes(NyckelA));
+            using (var g = server.AcceptTcpClient())
+            {
+                var gs = g.GetStream();
+                Assert.Equal(0xC0, gs.ReadByte());
+                gs.Write(new byte[16]);
+                Läs(gs, 16);
+                gs.WriteByte(4);
+                g.LingerState = new LingerOption(true, 0);
+            }
+            Assert.True(server.AcceptTcpClientAsync().Wait(15000));
+            server.Stop();
         }
 
         [Fact]

@@ -63,6 +63,9 @@ namespace IPLogg01.Tests
             Assert.Equal(("Systemstart ", 10), Tolka(19));
             Assert.Equal(("Larm kvitterat UC från användare ", 2), Tolka(54));
             Assert.Equal((" 255", 11), Tolka(255));
+
+            // New user (0x05): the new number is at i + 12, its creator at i + 7.
+            Assert.Contains("nytt nummer:9 skapad av:3", P2(Paket(1, 63, 5, (p, i) => { p[i + 7] = 3; p[i + 12] = 9; })).Decode());
         }
 
         [Fact]
