@@ -152,13 +152,13 @@ namespace IPLogg01.Tests
             var stängd = new TcpListener(IPAddress.Loopback, 0);
             stängd.Start();
             stängd.Stop();
-            var nya = Task.Run(() =>
+            var nya = new Thread(() =>
             {
                 for (int n = 0; n < 100; n++, Thread.Sleep(1)) new ipForward("127.0.0.1", ((IPEndPoint)stängd.LocalEndpoint).Port);
             });
+            nya.Start();
             byte[] c = Paket(1, 51, 4);
-            while (!nya.IsCompleted) ipForward.AddPacket(new Paket2(c, c.Length));
-            nya.Wait();
+            while (nya.IsAlive) ipForward.AddPacket(new Paket2(c, c.Length));
         }
 
         [Fact]
@@ -190,7 +190,7 @@ namespace IPLogg01.Tests
                 gs.WriteByte(4);
                 g.LingerState = new LingerOption(true, 0);
             }
-            Assert.True(server.AcceptTcpClientAsync().Wait(15000));
+            Assert.True(server.Server.Poll(15000000, SelectMode.SelectRead));
             server.Stop();
         }
 
