@@ -196,7 +196,6 @@ namespace IPLogg01
           pc = pf.läs(pc, sp);
 
           //Skriv till AMs
-          lock (AMgränssnitt.AMmängd) vyer = new List<AMgränssnitt>(AMgränssnitt.AMmängd);
           foreach (AMgränssnitt am in vyer)
           {
             bool lägg = false;
