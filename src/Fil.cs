@@ -64,26 +64,26 @@ namespace IPLogg01
         /// </summary>
         public static void LäsAlla()
         {
-            FileStream LitenF12 = new FileStream(filnamn, FileMode.OpenOrCreate);
+            FileStream paketFil = new FileStream(filnamn, FileMode.OpenOrCreate);
 
-            Byte[] test = new Byte[256];
+            Byte[] buffer = new Byte[256];
             int temp;
             int nr = 0;
 
-            while (LitenF12.Length != LitenF12.Position)
+            while (paketFil.Length != paketFil.Position)
             {
                 // Byte 0 is read without checking the count; the two bytes after it hold the
                 // big-endian total length, e.g. 0x01,0x2C gives 300.
-                LitenF12.Read(test, 0, 1);
-                temp = LitenF12.Read(test, 1, 2);
+                paketFil.Read(buffer, 0, 1);
+                temp = paketFil.Read(buffer, 1, 2);
                 if (temp < 2)
                 {
                     break;
                 }
-                int längd = test[1] * 256 + test[2];
+                int längd = buffer[1] * 256 + buffer[2];
                 // Accepted lengths are 3..256, bounded by the 256-byte buffer; the 1000 check can
                 // never be the deciding one.
-                if (längd > 1000 || längd < 3 || längd > test.Length)
+                if (längd > 1000 || längd < 3 || längd > buffer.Length)
                 {
                     break;
                 }
@@ -93,7 +93,7 @@ namespace IPLogg01
                     int plats = 3;
                     while (rlängd > 0)
                     {
-                        temp = LitenF12.Read(test, plats, rlängd);
+                        temp = paketFil.Read(buffer, plats, rlängd);
                         if (temp <= 0)
                         {
                             break;
@@ -108,13 +108,13 @@ namespace IPLogg01
 
                     // The same buffer is reused for every record, so Paket2 must take in its bytes
                     // before the next read overwrites them.
-                    Paket2 refpaket = new Paket2(test, längd);
+                    Paket2 refpaket = new Paket2(buffer, längd);
                     klister.tillMitt.Skriv(refpaket);
                     nr++;
                 }
             }
             
-            LitenF12.Close();
+            paketFil.Close();
             System.Console.WriteLine("Antal poster=" + nr);
         }
 

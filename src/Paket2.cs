@@ -78,12 +78,12 @@ public class Paket2
             public string deText(int j,int l)
         {
                 // konvertera	obs nollterminerad					
-                Encoding ascii = Encoding.UTF8;
+                Encoding utf8 = Encoding.UTF8;
                 string s = "";
                 // The check uses <, so a text that ends exactly at the end of the buffer is also
                 // rejected and gives an empty string. Bytes are decoded as UTF-8, and zero
                 // terminators stay in the string as U+0000 characters.
-                if((l+j)<inP.Length) s = ascii.GetString(inP, j, l);
+                if((l+j)<inP.Length) s = utf8.GetString(inP, j, l);
                 if((l+j)>=inP.Length) System.Console.WriteLine("!!!!!! fel deText index utanför paket !!!!!!");
                 return (s);
             }

@@ -8,7 +8,7 @@ namespace IPLogg01
 {
   class PortConnection
   {
-    TcpListener client;
+    TcpListener listener;
     public int port;
     //------------------------------------------
     public PortConnection()
@@ -33,13 +33,13 @@ namespace IPLogg01
     public void hanteraPort()
     {
 
-      client = new TcpListener(IPAddress.Any, port);
-      client.Start();
+      listener = new TcpListener(IPAddress.Any, port);
+      listener.Start();
       Console.WriteLine("Waiting for connection... ");
 
       while (kö.KörTrådar)
       {
-        while (!client.Pending() && kö.KörTrådar)
+        while (!listener.Pending() && kö.KörTrådar)
         {
           Thread.Sleep(50);
         }
@@ -48,14 +48,14 @@ namespace IPLogg01
         Console.Write("Found.. ");
         {
           OneConnection o = new OneConnection();
-          o.treadListener = client;
+          o.treadListener = listener;
           o.client = o.treadListener.AcceptTcpClient();
           Thread tC = new Thread(o.hantera);
           tC.Start();
         }
 
       }
-      client.Stop();
+      listener.Stop();
       Console.WriteLine("Stänger LysnnarTråd");
 
     }
