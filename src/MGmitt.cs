@@ -29,8 +29,7 @@ namespace IPLogg01
       {
         mittMain.LäsInEnFrånKö();
       }
-      uint x = mittMain.pekLarmLast ;
-      Console.WriteLine("Sista post" + x.ToString());
+      Console.WriteLine("Sista post" + mittMain.pekLarmLast.ToString());
 
       //Starta mittTråden
       Thread t = new Thread(mittMain.Tick);

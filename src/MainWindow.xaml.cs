@@ -84,8 +84,7 @@ namespace IPLogg01
             {
                 while (AMgränssnitt.mainAM.AntalStack() > 0)
                 {
-                    Händelse händelse = new Händelse();
-                    händelse = FönsterResurser.OmvandlaPaket2tillLarm(AMgränssnitt.mainAM.HämtaStack());         //Omvandla binär till händelse
+                    Händelse händelse = FönsterResurser.OmvandlaPaket2tillLarm(AMgränssnitt.mainAM.HämtaStack());         //Omvandla binär till händelse
                     printHuvudFönster.PrintHändelseLista(händelse);
                     // This scrolls once, when the last stacked item of a batch has been printed,
                     // rather than after every item.
@@ -97,8 +96,7 @@ namespace IPLogg01
         // separately from the stacked backlog.
         while (AMgränssnitt.mainAM.AntalLive() > 0)
         {
-            Händelse händelse = new Händelse();
-            händelse = FönsterResurser.OmvandlaPaket2tillLarm(AMgränssnitt.mainAM.HämtaLive());
+            Händelse händelse = FönsterResurser.OmvandlaPaket2tillLarm(AMgränssnitt.mainAM.HämtaLive());
             printHuvudFönster.PrintHändelse(händelse, 1);
         }
 

@@ -31,7 +31,7 @@ namespace IPLogg01
         connections++;
         Console.Write("Connected!["+connections.ToString()+"]           #############################################");
         Console.WriteLine(" on " +
-            IPAddress.Parse(((IPEndPoint)client.Client.RemoteEndPoint).Address.ToString())
+            ((IPEndPoint)client.Client.RemoteEndPoint).Address
             + "on port number " + ((IPEndPoint)client.Client.RemoteEndPoint).Port.ToString());
 
 

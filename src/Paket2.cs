@@ -20,9 +20,7 @@ public class Paket2
                 // packet instead of throwing. Array.Copy throws if inL is larger than inputP.
                 inP = new byte[inL + 100];
                 Array.Copy(inputP, inP, inL);
-                skapades = new DateTime();
                 skapades = DateTime.Now;
-                postNummer = 0;
                 postNummer = 0;
             }
             public  int GetLängd() {
@@ -557,8 +555,6 @@ public class Paket2
                     {
                         this.kvitteringskod[i] = this.inP[j + i];
                     }
-                    Encoding ascii = Encoding.ASCII;
-                    ascii.GetString(inP, j, 6);
                     j += 6;
                     j++;
                 }

@@ -38,7 +38,6 @@ namespace IPLogg01
             this.inP = p.inP;
             this.skapades = p.skapades;
             färgKod = 0;
-            färgKod = 0;
             Decode();
         }
 
@@ -192,7 +191,6 @@ namespace IPLogg01
 
         public string deText(int j, int l)
         {
-            Encoding utf8 = Encoding.UTF8;
             string text = "\"";
             for (int i = j; i < j + l; i++)
             {
@@ -204,7 +202,6 @@ namespace IPLogg01
 
         public string deTextUtanFnutt(int j, int l)
         {
-            Encoding utf8 = Encoding.UTF8;
             string text = "";
             for (int i = j; i < j + l; i++)
             {
@@ -216,7 +213,6 @@ namespace IPLogg01
 
         public string deTextAlla(int j, int l)
         {
-            Encoding utf8 = Encoding.UTF8;
             string text = "\"";
             for (int i = j; i < j + l; i++)
             {
@@ -518,7 +514,6 @@ namespace IPLogg01
         {
             int l, k, m;
             int s = 0;
-            string text = "";
             string text2 = "";
             m = 0;
             l = 1;
@@ -976,7 +971,7 @@ namespace IPLogg01
             {
                 färgKod = 5;
                 str += "Kommunikationsfel MP :";
-                str = str + de67LMP(i + 8); ;
+                str = str + de67LMP(i + 8);
                 str = str + " " + deText(i + 16, 8);
             }
             if (inP[i] == 16)

@@ -86,9 +86,8 @@ namespace IPLogg01
 
                 while (användaremittGränssnitt.AntalStack() > 0)
                 {
-                    Händelse grafiklarm = new Händelse();
                     Paket2 p2 = användaremittGränssnitt.HämtaStack();
-                    grafiklarm = FönsterResurser.OmvandlaPaket2tillLarm(p2);
+                    Händelse grafiklarm = FönsterResurser.OmvandlaPaket2tillLarm(p2);
 
                     PaketTolk fh = new PaketTolk(p2);
                     grafiklarm.händelsetext = fh.fullskärmMessage;
@@ -113,9 +112,8 @@ namespace IPLogg01
             // Live packets are drained every tick whether or not a stack was ready.
             while (användaremittGränssnitt.AntalLive() > 0)
             {
-                Händelse grafiklarm = new Händelse();
                 Paket2 p2 = användaremittGränssnitt.HämtaLive();
-                grafiklarm = FönsterResurser.OmvandlaPaket2tillLarm(p2);
+                Händelse grafiklarm = FönsterResurser.OmvandlaPaket2tillLarm(p2);
 
                 PaketTolk fh = new PaketTolk(p2);
                 grafiklarm.händelsetext = fh.fullskärmMessage;

@@ -56,8 +56,7 @@ namespace IPLogg01
                 printListFönster.PrintClearScreen();
                 while (användaremittGränssnitt.AntalStack() > 0)
                 {
-                    Händelse enhändelse = new Händelse();
-                    enhändelse = FönsterResurser.OmvandlaPaket2tillLarm(användaremittGränssnitt.HämtaStack());
+                    Händelse enhändelse = FönsterResurser.OmvandlaPaket2tillLarm(användaremittGränssnitt.HämtaStack());
                     printListFönster.PrintHändelseLista(enhändelse);
                     // Scrolls only after the last stacked event, so one history load produces a
                     // single jump to the end instead of one per row.
@@ -83,10 +82,8 @@ namespace IPLogg01
             // being spread over several 250 ms ticks.
             while (användaremittGränssnitt.AntalLive() > 0)
             {
-                Händelse enhändelse = new Händelse();
-
                 //  Läs av köerna och komplettera screenbilden
-                enhändelse = FönsterResurser.OmvandlaPaket2tillLarm(användaremittGränssnitt.HämtaLive());
+                Händelse enhändelse = FönsterResurser.OmvandlaPaket2tillLarm(användaremittGränssnitt.HämtaLive());
                 printListFönster.PrintHändelse(enhändelse, 2);
             }
         }

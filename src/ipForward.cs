@@ -62,7 +62,7 @@ namespace IPLogg01
       {
         while (ipForwardKö.Antal > 0)
         {
-          int stop = 0; ;
+          int stop = 0;
           Paket2 pk = ipForwardKö.Läs();
           while ((kö.KörTrådar) && (stop <= 0))
           {

@@ -57,12 +57,6 @@ namespace IPLogg01
             if (i > 128) i = 128;
             Array.Copy(p.inP, postData, i);
             postDataLängd = (byte)Math.Min(p.GetLängd(), i);
-            pekAllaNästa = 0;
-            pekAllaFöre = 0;
-            pekCANästa = 0;
-            pekCAFöre = 0;
-            pekLarmFöre = 0;
-            pekLarmNästa = 0;
         }
 
         // konverterings-funktion från PostClass till Pakaet2 class
