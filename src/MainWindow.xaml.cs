@@ -41,7 +41,7 @@ namespace IPLogg01
             initGridViewColumns();
 
             // This sets KundSpecifikation.ägare from the licence files and fullskärm from
-            // fullskarm.txt. Lines 77–79 depend on both, so this call must stay above them.
+            // fullskarm.txt. The lines below depend on both, so this call must stay above them.
             InPaket.init();                  //startar kolla mitt hej porten mm
             Title = Title + " " + KundSpecifikation.ägare;
             // Both flags come from one setting. One opens the full-screen window at start and the

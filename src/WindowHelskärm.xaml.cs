@@ -43,7 +43,7 @@ namespace IPLogg01
         #region Constructors
 
         /// <summary>
-        /// söktyp is 0 for MG number and 1 for CA number and is passed unchanged to the interface
+        /// söktyp is the view type, 100 for full screen, and is passed unchanged to the interface
         /// factory.
         /// </summary>
         public WindowHelskärm(int söktyp)
