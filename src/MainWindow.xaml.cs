@@ -316,8 +316,6 @@ namespace IPLogg01
 
         private void listView1_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            object x;
-            x = listView1.SelectedItem;
         }
 
         private void ComboBoxItem_Selected_CA(object sender, RoutedEventArgs e)

@@ -18,10 +18,8 @@ namespace IPLogg01
       {
 
         Boolean kvitterad = false;
-        const int BUFFER_SIZE = 4096;
-        const int LOBBER_SIZE = 1024;
-        byte[] recvBuffer = new byte[BUFFER_SIZE];
-        byte[] buffer = new byte[LOBBER_SIZE];
+        const int BUFFER_SIZE = 1024;
+        byte[] buffer = new byte[BUFFER_SIZE];
         byte[] svar = new byte[10];
         int bytesRead = 0;
         int f;

@@ -40,7 +40,6 @@ namespace IPLogg01
         public LinearGradientBrush FixaBakgrundFärger()
         {
             BrushConverter bc = new BrushConverter();
-            Brush brush = (Brush)bc.ConvertFrom("#FFDDDADA");
 
             Brush ljusmörksiden1 = (Brush)bc.ConvertFrom("#FF6D767C");
             Brush ljusmörksiden2 = (Brush)bc.ConvertFrom("#FFADB9BB");

@@ -344,11 +344,6 @@ namespace IPLogg01
             {
                 return;
             }
-
-            ComboBoxItem item1 = (ComboBoxItem)comboBox1.SelectedItem;
-
-            
-
         }
 
         private void ComboBoxItem_MouseDown(object sender, MouseButtonEventArgs e)

@@ -13,7 +13,7 @@ namespace IPLogg01
 
     public static void startaNy(string tIP, int tPort)
     {
-      ipForward x = new ipForward(tIP, tPort);
+      new ipForward(tIP, tPort);
     }
 
     public static HashSet<ipForward> ipHashSet = new HashSet<ipForward>();
