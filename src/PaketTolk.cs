@@ -710,10 +710,10 @@ namespace IPLogg01
         public string deSvarMP(int j, int aktivBit)
         {
             string text = "";
-            int bitNum, k, l, m, rivit;
+            int bitNum, k, l, m, rad;
             byte[] mp = new byte[16];
-            if (aktivBit == 0) for (rivit = 0; rivit < 16;rivit++) mp[rivit]= (byte)(inP[j + rivit + 1] ^ 0xFF);
-            if (aktivBit == 1) for (rivit = 0; rivit < 16;rivit++) mp[rivit] = inP[j + rivit + 1];
+            if (aktivBit == 0) for (rad = 0; rad < 16;rad++) mp[rad]= (byte)(inP[j + rad + 1] ^ 0xFF);
+            if (aktivBit == 1) for (rad = 0; rad < 16;rad++) mp[rad] = inP[j + rad + 1];
             k = 1; for (l = 0; l < 16; l++)
             {
                m = 1; for (bitNum = 1; bitNum < 9; bitNum++)
@@ -735,10 +735,10 @@ namespace IPLogg01
         public string deSvarUCSekt(int j, int aktivBit)
         {
             string text = "";
-            int bitNum, l, k, m, rivit;
+            int bitNum, l, k, m, rad;
             byte[] mp = new byte[16];
-            if (aktivBit == 0) for (rivit = 0; rivit < 16; rivit++) mp[rivit] = (byte)(inP[j + rivit + 1] ^ 0xFF);
-            if (aktivBit == 1) for (rivit = 0; rivit < 16; rivit++) mp[rivit] = inP[j + rivit + 1];
+            if (aktivBit == 0) for (rad = 0; rad < 16; rad++) mp[rad] = (byte)(inP[j + rad + 1] ^ 0xFF);
+            if (aktivBit == 1) for (rad = 0; rad < 16; rad++) mp[rad] = inP[j + rad + 1];
             k = 1; for (l = 0; l < 16; l++)
             {
                 m = 1; for (bitNum = 1; bitNum < 9; bitNum++)

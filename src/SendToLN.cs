@@ -45,9 +45,9 @@ namespace IPLogg01
         {
           Console.WriteLine("!!!! Avbruten kontakt med " + ip + ":" + port.ToString());
         }
-        for (int zän = 0; zän < 13; zän++)
+        for (int i = 0; i < 13; i++)
         {
-          Console.Write("c[" + zän.ToString() + "]" + lsvarBuffer[zän].ToString() + " ");
+          Console.Write("c[" + i.ToString() + "]" + lsvarBuffer[i].ToString() + " ");
         }
         Console.WriteLine();
 
@@ -93,9 +93,9 @@ namespace IPLogg01
       {
         Console.WriteLine("!!!! Avbruten kontakt med " + ip + ":" + port.ToString());
       }
-      for (int zän = 0; zän < 13; zän++)
+      for (int i = 0; i < 13; i++)
       {
-        Console.Write("c[" + zän.ToString() + "]" + b[zän].ToString() + " ");
+        Console.Write("c[" + i.ToString() + "]" + b[i].ToString() + " ");
       }
       Console.WriteLine();
 
